@@ -11,9 +11,10 @@ namespace ProductTransferHost
 	{
 		static void Main(string[] args)
 		{
-			ServiceHost host = new ServiceHost(typeof(ProductTransferService), new Uri("http://localhost:8733/ProductTransferService"));
+			Uri address = new Uri("http://localhost:8733/ProductTransferService");
+			ServiceHost host = new ServiceHost(typeof(ProductTransferService), address);
 			host.Open();
-			Console.WriteLine("ProductTransferService is listening at http://localhost:8733/ProductTransferService");
+			Console.WriteLine("ProductTransferService is listening at " + address);
 			Console.WriteLine("Press Enter to stop.");
 			Console.ReadLine();
 			host.Close();

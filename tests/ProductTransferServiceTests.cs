@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using ProductTransferLib;
 using Xunit;
 
 namespace ProductTransferLib.Tests
@@ -15,20 +14,21 @@ namespace ProductTransferLib.Tests
 	{
 		public const string Address = "http://localhost:8734/ProductTransferService";
 
-		public ServiceHost Host { get; private set; }
+		ServiceHost host;
+
 		public ChannelFactory<IProductTransferService> Factory { get; private set; }
 
 		public ServiceHostFixture()
 		{
-			Host = new ServiceHost(typeof(ProductTransferService), new Uri(Address));
-			Host.Open();
+			host = new ServiceHost(typeof(ProductTransferService), new Uri(Address));
+			host.Open();
 			Factory = new ChannelFactory<IProductTransferService>(new BasicHttpBinding(), new EndpointAddress(Address));
 		}
 
 		public void Dispose()
 		{
 			Factory.Close();
-			Host.Close();
+			host.Close();
 		}
 	}
 
