@@ -223,9 +223,8 @@ namespace ProductTransferLib
 			Sender orderSender = request.OrderSender;
 			Receiver[] orderReceivers = request.Receivers;
 			int orderedCount = 0;
-			// An empty receiver array gives a count of 0. A null array makes the foreach throw
-			// before any response is built.
-			foreach (Receiver rec in orderReceivers)
+			// An empty or absent receiver array gives a count of 0.
+			foreach (Receiver rec in orderReceivers ?? new Receiver[0])
 				orderedCount += rec.RequestedProductCount;
 
 			// The picture file is read from the process's current directory on every call. If the

@@ -85,7 +85,7 @@ namespace ProductTransferLib.Tests
 		}
 
 		[Fact]
-		public void CompleteOrderProcessWithoutReceiversFaults()
+		public void CompleteOrderProcessWithoutReceiversCountsNothing()
 		{
 			ProductOrderRequest request = new ProductOrderRequest()
 			{
@@ -94,7 +94,10 @@ namespace ProductTransferLib.Tests
 				OrderSender = new Sender() { SenderId = 7, Name = "Anna" }
 			};
 
-			Assert.ThrowsAny<FaultException>(() => client.CompleteOrderProcess(request));
+			ProductOrderResponse response = client.CompleteOrderProcess(request);
+
+			Assert.Equal(RequestStatus.Ok, response.Status);
+			Assert.Equal(0, response.OrderdProductCount);
 		}
 	}
 }
