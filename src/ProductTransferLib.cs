@@ -218,9 +218,6 @@ namespace ProductTransferLib
 	{
 		public ProductOrderResponse CompleteOrderProcess(ProductOrderRequest request)
 		{
-			DateTime orderDate = request.OrderDate;
-			Guid orderident = request.OrderNumber;
-			Sender orderSender = request.OrderSender;
 			Receiver[] orderReceivers = request.Receivers;
 			int orderedCount = 0;
 			// An empty or absent receiver array gives a count of 0.
