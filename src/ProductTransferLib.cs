@@ -218,10 +218,9 @@ namespace ProductTransferLib
 	{
 		public ProductOrderResponse CompleteOrderProcess(ProductOrderRequest request)
 		{
-			Receiver[] orderReceivers = request.Receivers;
 			int orderedCount = 0;
 			// An empty or absent receiver array gives a count of 0.
-			foreach (Receiver rec in orderReceivers ?? new Receiver[0])
+			foreach (Receiver rec in request.Receivers ?? new Receiver[0])
 				orderedCount += rec.RequestedProductCount;
 
 			// The picture file is read from the process's current directory on every call. If the
@@ -254,8 +253,7 @@ namespace ProductTransferLib
 			// The action string must match the ReplyAction declared on RunProcess in the contract.
 			// Reusing request.Version makes the reply use the same SOAP and addressing version as
 			// the request.
-			Message reply = Message.CreateMessage(request.Version, "ReplyAction", products);
-			return reply;
+			return Message.CreateMessage(request.Version, "ReplyAction", products);
 		}
 	}
 
